@@ -31,6 +31,7 @@ public static class Program
         Engine.registerPrefab("Prefabs/SparkleParticle", new GameObject("SparkleParticle", typeof(Image), typeof(Rigidbody2D), typeof(SparkleParticleBehavior)));
         Engine.buildScene = build;
         Engine.load(first);
+        frame();
 
         string line;
         while ((line = Console.ReadLine()) != null)
