@@ -128,8 +128,7 @@ public class Controller : MonoBehaviour
             PauseCanvas.enabled = paused;
         }
 
-        if (!paused)
-            tankCharge = Mathf.Min(tankCharge + TankEfficiency * Time.deltaTime, 100f);
+        tankCharge = Mathf.Min(tankCharge + TankEfficiency * Time.deltaTime, 100f);
         TankFill.fillAmount = tankCharge / 100f;
     }
 
@@ -180,7 +179,7 @@ public class Controller : MonoBehaviour
         // Higher tiers show a larger number.
         TextMeshProUGUI number = createParticle(position, NumberParticle).GetComponent<TextMeshProUGUI>();
         number.text = (amount < 0 ? "" : "+") + amount;
-        number.fontSize = 24 + 6 * tier;
+        number.fontSize = 18 + 6 * tier;
 
         if (playSound)
             AudioSource.PlayOneShot(buttonClickSound);

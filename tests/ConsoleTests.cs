@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -14,13 +15,13 @@ public class ConsoleTests
     {
         string output = Play.Run("--scene 2", Play.Base + "click BaseButton 20\n" + Play.Read + "hover BaseUpgradeButton\nlook UpgradeCostBar\nclick BaseUpgradeButton\nlook\nlook SparkleParticle(Clone)\n"
             + "click BaseUpgradeButton\nhover BaseUpgradeButton\nlook UpgradeCostBar\nleave BaseUpgradeButton\nlook UpgradeCostBar\nlook\n"
-            + Repeat("click BaseButton 30\nclick BaseUpgradeButton\n", 23) + "look BaseTierLight0\nlook BaseTierLight1\nclick BaseButton\nlook\n"
+            + Repeat("click BaseButton 30\nclick BaseUpgradeButton\n", 23) + "look BaseTierLight0\nlook BaseTierLight1\nwait 1.5\nclick BaseButton\nlook NumberParticle(Clone)\nlook\n"
             + Play.Rich.Substring(Play.Base.Length) + Repeat("click BaseButton 2\nclick BaseUpgradeButton\n", 540)
             + "click DialogueButton\nlook\nlook BaseUpgradeButton\nlook AlternatingUpgradeButton\nlook GridshotUpgradeButton\n");
         Play.Ordered(output, "UpgradeCostBar active at (-178.5, 0) rotation 0 sprite none color 0.25 0.75 0.2", "text VoltsDisplay: 10\n", "text NumberParticle(Clone): -10",
             "buttonUpgradeSound", "SparkleParticle(Clone) active", "UpgradeCostBar active at (-199.5, 0) rotation 0 sprite none color 0.79 0.22 0.22",
             "UpgradeCostBar active at (-199.5, 0) rotation 0 hidden", "text VoltsDisplay: 10\n", "buttonUpgradeFailSound",
-            "BaseTierLight0 active at (-490, 250) rotation 0 sprite LightGold", "BaseTierLight1 active at (-475, 250) rotation 0 sprite none", "text NumberParticle(Clone): +37", "ButtonTierUp",
+            "BaseTierLight0 active at (-490, 250) rotation 0 sprite LightGold", "BaseTierLight1 active at (-475, 250) rotation 0 sprite none", "text \"+37\" size 30", "ButtonTierUp",
             "BaseUpgradeButton does not take the pointer", "text DialogueText: That upgrade won't go any further.",
             "BaseUpgradeButton active at (-550, 250) rotation 0 sprite UpgradeMax color 1 1 1 alpha 1 fill 1 no-raycast",
             "AlternatingUpgradeButton active at (-750, 150) rotation 0 sprite UpgradeMax color 1 1 1 alpha 1 fill 1 no-raycast",
@@ -103,13 +104,14 @@ public class ConsoleTests
     [Fact]
     public void PuzzleSequencesNeedTheirExactEdges()
     {
-        // A gauge pump reads the ticks since the last one: 2 for its own frames plus the wait.
-        string output = Play.Run("--scene 2", Play.Rich + "click GaugeButton\nwait 0.56\nclick GaugeButton\nwait 0.96\nclick GaugeButton\nwait 2.96\nclick GaugeButton\n"
-            + "wait 0.54\nclick GaugeButton\nwait 0.96\nclick GaugeButton\nwait 2.26\nclick GaugeButton\nwait 0.54\nclick GaugeButton\nwait 0.96\nclick GaugeButton\nwait 2.28\nclick GaugeButton\n"
-            + "click TankParent\nwait 30.46\nclick TankParent\nwait 60.46\nclick TankParent\nwait 90.46\nclick TankParent\nlook TankPuzzleLight\n"
-            + "wait 29.2\nclick TankParent\nwait 59.2\nclick TankParent\nwait 71.2\nclick TankParent\nlook TankPuzzleLight\n"
+        // A gauge pump reads the ticks since the one before: 2 for its own frames plus the wait.
+        // Each window but the last has one value on a bound (30 and 115 for the gauge, 10 off for the tank).
+        string gaps = string.Concat(new[] { 30, 50, 150, 29, 30, 150, 29, 115, 150, 29, 50, 115, 29, 50, 116 }.Select(ticks => "wait " + ((ticks - 2) * 0.02).ToString(CultureInfo.InvariantCulture) + "\nclick GaugeButton\n"));
+        string charges = string.Concat(new[] { 30.5, 59.2, 71.2, 29.2, 60.5, 71.2, 29.2, 59.2, 90.5 }.Select(charge => "wait " + (charge - 0.04).ToString(CultureInfo.InvariantCulture) + "\nclick TankParent\n"));
+        string output = Play.Run("--scene 2", Play.Rich + "click GaugeButton\n" + gaps + "click TankParent\n" + charges + "look TankPuzzleLight\n"
+            + "wait 29.16\nclick TankParent\nwait 59.16\nclick TankParent\nwait 71.16\nclick TankParent\nlook TankPuzzleLight\n"
             + "click GridshotCell0\nclick GridshotCell8\nclick GridshotCell6\nclick GridshotCell2\nlook GridshotPuzzleLight\n");
-        Play.Ordered(output, "\n30\n50\n150\n29\n50\n115\n29\n50\n116\ngauge solved\n", "TankPuzzleLight active at (250, 350) rotation 0 sprite none",
+        Play.Ordered(output, "\n30\n50\n150\n29\n30\n150\n29\n115\n150\n29\n50\n115\n29\n50\n116\ngauge solved\n", "TankPuzzleLight active at (250, 350) rotation 0 sprite none",
             "tank solved", "TankPuzzleLight active at (250, 350) rotation 0 sprite LightGreen", "GridshotPuzzleLight active at (300, 350) rotation 0 sprite none");
         Assert.Single(Regex.Matches(output, "gauge solved"));
         Assert.DoesNotContain("gridshot solved", output);

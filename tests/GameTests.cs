@@ -35,7 +35,7 @@ public class GameTests
     public void VentCodeRestartsOnAWrongPressThenDropsTheCoverAndShowsTheScrewdriver()
     {
         string output = Play.Run("--scene 2", "wait 2\n" + Play.Read + "key V\nkey B\nkey V\nkey V\nkey B\nkey B\nlook VentCover\nlook Screwdriver\n"
-            + "key V\nkey B\nkey V\nkey V\nkey B\nkey V\nlook VentCover\nlook Screwdriver\nwait 1\nlook\nwait 10\nlook VentCover\n");
+            + "key V\nkey B\nkey V\nkey V\nkey V\nkey B\nkey V\nkey V\nkey B\nkey V\nlook VentCover\nlook Screwdriver\nwait 1\nlook\nwait 10\nlook VentCover\n");
         Play.Ordered(output, "VentCover active at (-400, 200) rotation 0 sprite none color 1 1 1 alpha 1 fill 1 resting", "Screwdriver inactive",
             "VentCover active at (-400, 200) rotation 0 sprite none color 1 1 1 alpha 1 fill 1 falling", "Screwdriver active",
             "text DialogueText: Clang!", "VentSound x4", "VentCover is not there");
@@ -68,10 +68,12 @@ public class GameTests
     }
 
     [Fact]
-    public void EscapePausesTheTypingWithThePauseCanvasAndResumes()
+    public void EscapePausesTheTypingAndTheGaugeWithThePauseCanvasAndResumes()
     {
-        Play.Ordered(Play.Run("--scene 2", "wait 1.6\nkey Escape\nlook\nwait 1\nlook\nkey Escape\nwait 0.5\nlook\n"),
-            "canvas PauseCanvas", "text DialogueText: ...Where a\n", "canvas PauseCanvas", "text DialogueText: ...Where a\n", "text DialogueText: ...Where am");
+        Play.Ordered(Play.Run("--scene 2", "wait 1.6\nkey Escape\nlook\nwait 1\nlook\nkey Escape\nwait 0.5\nlook\n" + Play.Base + "click BaseButton 200\n" + Play.Read + Play.Read
+            + "click GaugeButton 20\nkey Escape\nlook VoltsDisplay\nwait 2\nlook VoltsDisplay\nkey Escape\nwait 1\nlook VoltsDisplay\nkey Escape\nwait 3\nkey Escape\nclick GaugeButton\n"),
+            "canvas PauseCanvas", "text DialogueText: ...Where a\n", "canvas PauseCanvas", "text DialogueText: ...Where a\n", "text DialogueText: ...Where am",
+            "text \"215\"", "text \"215\"", "text \"245\"", "\n54\n");
     }
 
     [Fact]
