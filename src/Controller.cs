@@ -185,7 +185,7 @@ public class Controller : MonoBehaviour
             AudioSource.PlayOneShot(buttonClickSound);
         UpgradeHandler.updateUpgradeData();
 
-        // Goals 3 to 7 reveal the base upgrades, then the gauge, alternating, tank and gridshot
+        // The goal scenes 3 to 7 reveal the base upgrades, then the gauge, alternating, tank and gridshot
         // slots, once their scene closes.
         while (volts >= mainGoal.Peek() && mainGoal.Count > 1)
         {
