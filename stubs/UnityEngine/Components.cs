@@ -87,8 +87,7 @@ namespace UnityEngine
         public int OverlapCollider(ContactFilter2D filter, List<Collider2D> results)
         {
             results.Clear();
-            results.AddRange(Engine.objects.Where(go => go.activeInHierarchy).SelectMany(go => go.components.OfType<BoxCollider2D>())
-                .Where(box => box != this && overlaps(box)));
+            results.AddRange(Engine.activeBoxes().Where(box => box != this && overlaps(box)));
             return results.Count;
         }
     }

@@ -26,6 +26,7 @@ namespace UnityEngine
         class Routine { public MonoBehaviour owner; public IEnumerator body; public float wait; }
         static List<Routine> routines = new List<Routine>();
         static List<(Object target, float delay)> destroys = new List<(Object, float)>();
+        static Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
         static HashSet<(BoxCollider2D, BoxCollider2D)> touching = new HashSet<(BoxCollider2D, BoxCollider2D)>();
 
         public static void registerPrefab(string path, GameObject prefab)
@@ -56,13 +57,11 @@ namespace UnityEngine
         /// <summary>One frame: Start, FixedUpdate, trigger exits, Update, coroutines, destroys, scene load.</summary>
         public static void frame()
         {
-            foreach (MonoBehaviour b in behaviours())
+            // behaviours() tests each one as it is reached, so an object that an earlier Start hides waits.
+            foreach (MonoBehaviour b in behaviours().Where(b => !b.started))
             {
-                if (!b.started && b.enabled && b.gameObject.activeInHierarchy)
-                {
-                    b.started = true;
-                    call(b, "Start");
-                }
+                b.started = true;
+                call(b, "Start");
             }
             foreach (MonoBehaviour b in behaviours().Where(b => b.started))
                 call(b, "FixedUpdate");
@@ -144,9 +143,14 @@ namespace UnityEngine
                 .Where(b => !b.destroyed && b.enabled && b.gameObject.activeInHierarchy);
         }
 
+        internal static IEnumerable<BoxCollider2D> activeBoxes()
+        {
+            return objects.Where(go => go.activeInHierarchy).SelectMany(go => go.components.OfType<BoxCollider2D>());
+        }
+
         static void triggerExits()
         {
-            BoxCollider2D[] boxes = objects.Where(go => go.activeInHierarchy).SelectMany(go => go.components.OfType<BoxCollider2D>()).ToArray();
+            BoxCollider2D[] boxes = activeBoxes().ToArray();
             HashSet<(BoxCollider2D, BoxCollider2D)> now = new HashSet<(BoxCollider2D, BoxCollider2D)>();
             for (int i = 0; i < boxes.Length; i++)
                 for (int j = i + 1; j < boxes.Length; j++)
@@ -164,7 +168,8 @@ namespace UnityEngine
 
         static void call(MonoBehaviour target, string method, params object[] args)
         {
-            MethodInfo m = target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            if (!methods.TryGetValue((target.GetType(), method), out MethodInfo m))
+                methods[(target.GetType(), method)] = m = target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
             if (m == null)
                 return;
             try
