@@ -113,8 +113,9 @@ public static class DialogueBox
 
         foreach (string item in tempStrs)
         {
-            // An empty line, including a trailing one after the last newline, throws here because
-            // item[0] does not exist.
+            // A blank line, such as a trailing one after the last newline, holds no speed or text.
+            if (string.IsNullOrWhiteSpace(item))
+                continue;
             if (item[0] == '\\')
             {
                 // DialogueSet copies the lines, so clearing tempLines afterwards does not empty
@@ -301,6 +302,10 @@ public static class DialogueBox
             Bg.color = color;
             yield return null;
         }
+
+        // The queue may have been read to its end, closing the box, while it faded in.
+        if (queuedLines.Count == 0)
+            yield break;
 
         writingInternal = true;
         DialogBox.SetActive(true);

@@ -86,6 +86,8 @@ public static class PuzzleHandler
 
     private static void gaugeSolved()
     {
+        if (gaugePuzzleSolved)
+            return;
         gaugePuzzleSolved = true;
         GaugePuzzleLight.GetComponent<Image>().sprite = Controller.LightGreen;
         Debug.Log("gauge solved");
@@ -144,6 +146,8 @@ public static class PuzzleHandler
 
     private static void tankSolved()
     {
+        if (tankPuzzleSolved)
+            return;
         tankPuzzleSolved = true;
         TankPuzzleLight.GetComponent<Image>().sprite = Controller.LightGreen;
         Debug.Log("tank solved");
@@ -189,6 +193,8 @@ public static class PuzzleHandler
 
     private static void gridshotSolved()
     {
+        if (gridshotPuzzleSolved)
+            return;
         gridshotPuzzleSolved = true;
         GridshotPuzzleLight.GetComponent<Image>().sprite = Controller.LightGreen;
         Debug.Log("gridshot solved");

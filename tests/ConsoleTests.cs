@@ -93,12 +93,14 @@ public class ConsoleTests
     public void PuzzlesTurnTheirLightsGreenInSolvingOrderThenDimTheRoomAndLightTheSecretButton()
     {
         const string show = "wait 0.5\nclick DialogueButton\nlook\n";
-        string output = Play.Run("--scene 2", Play.Rich + Play.Gauge + "look GaugePuzzleLight\n" + show + Play.Read + Play.Tank + "look TankPuzzleLight\n" + show + Play.Read
-            + Play.Corners + "look GridshotPuzzleLight\nlook SecretButton\n" + show + "look SecretButton\n");
+        // Each of the gauge and tank sequences is entered again once solved.
+        string output = Play.Run("--scene 2", Play.Rich + Play.Gauge + "look GaugePuzzleLight\n" + show + Play.Read + Play.Gauge + Play.Tank + "look TankPuzzleLight\n" + show + Play.Read
+            + Play.Tank + Play.Corners + "look GridshotPuzzleLight\nlook SecretButton\n" + show + "look SecretButton\n");
         Play.Ordered(output, "gauge solved", "GaugePuzzleLight active at (200, 350) rotation 0 sprite LightGreen", "text DialogueText: A light on the console turned green.",
             "tank solved", "TankPuzzleLight active at (250, 350) rotation 0 sprite LightGreen", "text DialogueText: A second light turned green.",
             "gridshot solved", "GridshotPuzzleLight active at (300, 350) rotation 0 sprite LightGreen", "canvas EndingCanvas", "text DialogueText: The third light!",
             "music stopped", "SecretButton active at (450, 300) rotation 0 sprite SecretOn");
+        Assert.Single(Regex.Matches(output, "tank solved"));
     }
 
     [Fact]

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -8,9 +9,24 @@ public class GameTests
     [Fact]
     public void DialogueTypesWithMusicDimmedAndTheButtonCompletesAdvancesAndCloses()
     {
-        string output = Play.Run("--scene 2", "wait 1.6\nlook\nclick DialogueButton\nlook\nclick DialogueButton\nwait 0.5\nlook\nclick DialogueButton 2\nwait 0.5\nlook\n");
+        // Then the code is typed from the note's hint and every line is read before scene 39 fades in.
+        string output = Play.Run("--scene 2", "wait 1.6\nlook\nclick DialogueButton\nlook\nclick DialogueButton\nwait 0.5\nlook\nclick DialogueButton 2\nwait 0.5\nlook\n"
+            + "wait 1\nclick Note\nwait 0.5\nkey V\nkey B\nkey V\nkey V\nkey B\nkey V\nclick DialogueButton 8\nwait 1\n");
         Assert.Equal(new[] { "...Where a", "...Where am I?", "A se" }, Regex.Matches(output, "text DialogueText: (.*)").Select(m => m.Groups[1].Value));
         Play.Ordered(output, "MusicVolume -12", "TextSound x9", "dialogueButtonSound", "scene 2\ncanvas ScrewdriverCanvas order 20", "mixer MusicVolume 0");
+        Assert.DoesNotContain("Exception", output);
+
+        // A dialogue file with a blank line after each set and a newline at its end.
+        string hostFolder = Directory.CreateTempSubdirectory().FullName;
+        foreach (string file in Directory.GetFiles(System.AppContext.BaseDirectory, "*", SearchOption.AllDirectories))
+        {
+            string copy = Path.Join(hostFolder, Path.GetRelativePath(System.AppContext.BaseDirectory, file));
+            Directory.CreateDirectory(Path.GetDirectoryName(copy));
+            File.Copy(file, copy);
+        }
+        string dialogue = Path.Join(hostFolder, "Resources", "Text", "Dialogue.txt");
+        File.WriteAllText(dialogue, File.ReadAllText(dialogue).Replace("\n\\\n", "\n\\\n\n") + "\n");
+        Assert.Contains("text DialogueText: ...Where am I?", Play.Run("--scene 2", "wait 1.6\nclick DialogueButton\nlook\n", hostFolder: hostFolder));
     }
 
     [Fact]
@@ -79,10 +95,12 @@ public class GameTests
     [Fact]
     public void DeveloperKeysEndTheDialogueAndSolveThePuzzlesOnlyWithDev()
     {
-        string keys = "wait 0.8\nkey D\nwait 1\nlook\nkey F3\nkey F4\nwait 0.5\nkey F5\nwait 1\nlook GaugePuzzleLight\nlook TankPuzzleLight\nlook GridshotPuzzleLight\n";
-        Play.Ordered(Play.Run("--scene 2 --dev", keys), "scene 2\ncanvas ScrewdriverCanvas order 20", "gridshot solved", "gauge solved", "tank solved",
+        string keys = "wait 0.8\nkey D\nwait 1\nlook\nkey F3\nkey F3\nkey F4\nwait 0.5\nkey F5\nwait 1\nlook GaugePuzzleLight\nlook TankPuzzleLight\nlook GridshotPuzzleLight\n";
+        string output = Play.Run("--scene 2 --dev", keys);
+        Play.Ordered(output, "scene 2\ncanvas ScrewdriverCanvas order 20", "gridshot solved", "gauge solved", "tank solved",
             "sprite LightGreen", "sprite LightGreen", "sprite LightGreen");
-        string output = Play.Run("--scene 2", keys);
+        Assert.Single(Regex.Matches(output, "gridshot solved"));
+        output = Play.Run("--scene 2", keys);
         Assert.Contains("canvas Dialogue order", output);
         Assert.DoesNotContain("solved", output);
     }

@@ -24,9 +24,9 @@ static class Play
     /// <summary>Top left, bottom right, top right, bottom left.</summary>
     public const string Corners = "click GridshotCell0\nclick GridshotCell8\nclick GridshotCell2\nclick GridshotCell6\n";
 
-    public static string Run(string args, string commands, string folder = null)
+    public static string Run(string args, string commands, string folder = null, string hostFolder = null)
     {
-        ProcessStartInfo start = new ProcessStartInfo("dotnet", Path.Combine(System.AppContext.BaseDirectory, "Example.dll") + " " + args)
+        ProcessStartInfo start = new ProcessStartInfo("dotnet", Path.Combine(hostFolder ?? System.AppContext.BaseDirectory, "Example.dll") + " " + args)
         {
             RedirectStandardInput = true,
             RedirectStandardOutput = true,
