@@ -91,13 +91,13 @@ public static class UpgradeHandler
             newButtonData.button.transform.parent.gameObject.SetActive(false);
             newButtonData.upgradeCost = newButtonData.getUpgradeCost(true);
             // The fill is the progress toward the next tier; with upgrades at 1 it starts at 1/25.
-            newButtonData.upgradeButton.transform.GetChild(0).GetChild(0).GetComponent<Image>().fillAmount = (float)newButtonData.upgrades / (float)upgradeThreshold;
+            newButtonData.upgradeButton.transform.GetChild(0).GetChild(0).GetComponent<Image>().fillAmount = (float)newButtonData.upgrades / upgradeThreshold;
             buttonData[i] = newButtonData;
         }
 
         for (int i = 0; i < buttonData.Length; i++) {
             // Modulo keeps the bar within a single tier: 30 upgrades gives 5/25 = 0.2.
-            buttonData[i].upgradeButton.transform.GetChild(0).GetChild(0).GetComponent<Image>().fillAmount = (float)buttonData[i].upgrades % (float)upgradeThreshold / upgradeThreshold;
+            buttonData[i].upgradeButton.transform.GetChild(0).GetChild(0).GetComponent<Image>().fillAmount = (float)buttonData[i].upgrades % upgradeThreshold / upgradeThreshold;
             buttonData[i].upgradeCost = buttonData[i].getUpgradeCost(true);
 
             // Replays a tier step for every threshold already passed, so 60 upgrades gives two
@@ -163,7 +163,7 @@ public static class UpgradeHandler
 
                         buttonData[i].upgrades += 1;
                         Controller.increaseCounter(-buttonData[i].upgradeCost, eventData.position, 0, false);
-                        buttonData[i].upgradeButton.transform.GetChild(0).GetChild(0).GetComponent<Image>().fillAmount = (float)buttonData[i].upgrades % (float)upgradeThreshold / upgradeThreshold;
+                        buttonData[i].upgradeButton.transform.GetChild(0).GetChild(0).GetComponent<Image>().fillAmount = (float)buttonData[i].upgrades % upgradeThreshold / upgradeThreshold;
                         
                         if (buttonData[i].upgrades % upgradeThreshold == 0) {//reached threshold for upgrade
                             upgraded = true;
@@ -301,15 +301,13 @@ public static class UpgradeHandler
     /// at the volts mark in green.
     /// </summary>
     public static void setUpgradeCostBar(buttonData targetButton) {//sets the data and positioning of the upgradeCostBar - fill bar in the UI that displays the cost of upgrades
-        bool state = ProgSwitch.state;
-
         if (Controller.volts < targetButton.upgradeCost) {//not enough volts to buy the upgrade
-            upgradeCostBar.transform.localScale = new Vector3((float)Controller.volts / (float)Controller.mainGoal.Peek(), 1f, 1f);
+            upgradeCostBar.transform.localScale = new Vector3((float)Controller.volts / Controller.mainGoal.Peek(), 1f, 1f);
             // Scale f with centre -210 + 420f - 210f = -210 + 210f keeps the left edge at -210.
             upgradeCostBar.transform.localPosition = new Vector3(-210f + (Controller.volts / (float)Controller.mainGoal.Peek()) * 420 - (Controller.volts / (float)Controller.mainGoal.Peek()) * 210f, 0f, 0f);
             upgradeCostBar.color = new Color(0.7869999f, 0.2191255f, 0.2191255f);
         } else {
-            upgradeCostBar.transform.localScale = new Vector3((float)targetButton.getUpgradeCost(false) / (float)Controller.mainGoal.Peek(), 1f, 1f);
+            upgradeCostBar.transform.localScale = new Vector3((float)targetButton.getUpgradeCost(false) / Controller.mainGoal.Peek(), 1f, 1f);
             upgradeCostBar.transform.localPosition = new Vector3(-210f + (Controller.volts / (float)Controller.mainGoal.Peek()) * 420 - (targetButton.getUpgradeCost(false) / (float)Controller.mainGoal.Peek()) * 210f, 0f, 0f);
             upgradeCostBar.color = new Color(63f / 255.0f, 190f / 255.0f, 52 / 255.0f); //63be34
         }
@@ -382,8 +380,7 @@ public struct buttonData {//struct containing data about the rollovers in the up
     }
 
     public int getUpgradeCost(bool capped) {//calculates the volt cost of a buttons upgrade based on its number of upgrades
-        bool state = ProgSwitch.state;
-        if (state == false || capped == true) {
+        if (ProgSwitch.state == false || capped == true) {
             // upgrades / 10 is integer division, so the power term jumps every 10 upgrades. For
             // example, base 1 with 25 upgrades gives (int)2^2.75 = 6, so 6·25 + 250 = 400.
             return upgradeBaseCost * ((int)Mathf.Pow(upgrades / 10, 2.75f) * upgrades + 10 * upgrades);//calculation for cost to buy the next stage of upgrades
