@@ -24,7 +24,7 @@ public static class UpgradeHandler
         upgradeCostBar = GameObject.Find("UpgradeCostBar").GetComponent<Image>();
         upgradeCostBar.enabled = false;
 
-        for (int i = 0; i < 5; i++) {
+        for (int i = 0; i < buttonData.Length; i++) {
             buttonData newButtonData = new buttonData() {
                 id = i,
                 upgrades = 1,
@@ -150,7 +150,7 @@ public static class UpgradeHandler
 
     public static void upgrade(GameObject source, PointerEventData eventData) {
         bool upgraded = false;
-        for (int i = 0; i < 5; i++) {
+        for (int i = 0; i < buttonData.Length; i++) {
             if (source == buttonData[i].upgradeButton) {
                 // With ProgSwitch on, one click tries up to five purchases and stops buying once
                 // volts run out.
@@ -314,7 +314,7 @@ public static class UpgradeHandler
     }
 
     public static void updateUpgradeData() {//updates the cost displays and cost bar background for each upgrade, determines if you have enough volts to afford an upgrade or not
-        for (int i = 0; i < 5; i++) {
+        for (int i = 0; i < buttonData.Length; i++) {
             if (buttonData[i].isMax == false) {//any button that's not already max
                 if (buttonData[i].upgradeCost > Controller.volts) {//not enough volts to purchase the upgrade
                     if (ProgSwitch.state == true) {
