@@ -5,16 +5,16 @@ public class NoteBehavior : MonoBehaviour
     float speed;
 
     private bool flipped;
-    private bool audio;
+    private bool soundPlayed;
 
     void FixedUpdate()
     {
         if (!DialogueBox.writing && !Controller.paused)
         {
-            if(!audio)
+            if(!soundPlayed)
             {
                 Controller.AudioSource.PlayOneShot(Controller.VentSound);
-                audio = true;
+                soundPlayed = true;
             }
             // Moves down while speed grows to 3.2, then the speed shrinks until it is negative.
             // After that only this component is destroyed, and the object stays.

@@ -6,7 +6,7 @@ public class ScrewBehavior : MonoBehaviour
     /// <summary>
     /// Shared across all screws, so the follow-up scene plays only for the first screw removed.
     /// </summary>
-    static bool check;
+    static bool sceneStarted;
     private bool removed;
 
     public void removeScrew()
@@ -27,16 +27,16 @@ public class ScrewBehavior : MonoBehaviour
 
         // Scene 40 with the music start plays if neither line 19 nor line 20 has been played;
         // otherwise scene 61 plays.
-        if(!Controller.linesPlayed.Contains(19) && !Controller.linesPlayed.Contains(20) && !check)
+        if(!Controller.linesPlayed.Contains(19) && !Controller.linesPlayed.Contains(20) && !sceneStarted)
         {
             Controller.startScene(40, false, UpgradeHandler.buttonData[0].button.transform.parent.gameObject);
             StartCoroutine(Controller.self.startMusic());
-            check = true;
+            sceneStarted = true;
         }
-        else if(!check)
+        else if(!sceneStarted)
         {
             Controller.startScene(61, false);
-            check = true;
+            sceneStarted = true;
         }
     }
 
